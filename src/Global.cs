@@ -1,0 +1,14 @@
+namespace Competitive
+{
+    /// <summary>
+    /// Program-wide flags; static fields, so the values are shared across the whole process.
+    /// </summary>
+    public static class Global
+    {
+        /// <summary>
+        /// Starts false; nothing shown here ever resets it.
+        /// </summary>
+        public static bool IsInvalid = false;
+        public static bool IsOutdated = false;
+    }
+}
