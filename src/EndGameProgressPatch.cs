@@ -57,7 +57,7 @@ namespace Competitive
 				}
 				return false;
 			}
-			public static bool Start(EndGameProgress __instance, bool ___finishedEvents)
+			public static bool Start(EndGameProgress __instance, ref bool ___finishedEvents)
 			{
 				Type gameType = AccessTools.TypeByName("Logic.Mode.WhiteNoiseGameData");
 				MethodInfo lastRoundScoreGetter = gameType.GetProperty("LastRoundScore").GetGetMethod();

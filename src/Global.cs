@@ -6,7 +6,7 @@ namespace Competitive
     public static class Global
     {
         /// <summary>
-        /// Starts false; nothing shown here ever resets it.
+        /// Starts false; StageScriptPatch.StartGame resets it at each match start.
         /// </summary>
         public static bool IsInvalid = false;
         public static bool IsOutdated = false;

@@ -26,7 +26,7 @@ namespace Competitive
 			/// Replaces the tag update and skips the original. The widget is hidden and the icons
 			/// cleared before updateOnline refills them. Refreshes are spaced 0.25 seconds apart.
 			/// </summary>
-			public static bool Update(object __instance, StringBuilder ___iconBuilder, float ___lastAlpha, MilkUIButtonController ___mbc, UIWidget ___widget)
+			public static bool Update(object __instance, StringBuilder ___iconBuilder, ref float ___lastAlpha, MilkUIButtonController ___mbc, UIWidget ___widget)
 			{
 				UpdateTimer -= Time.deltaTime;
 				if (UpdateTimer > 0)

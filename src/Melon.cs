@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[assembly: MelonInfo(typeof(Competitive.Melon), "Competitive", "1.0.0", "Competitive")]
+
 namespace Competitive
 {
     /// <summary>
@@ -121,6 +123,8 @@ namespace Competitive
             var whiteNoiseGameData = AccessTools.TypeByName("Logic.Mode.WhiteNoiseGameData");
             Patcher.Patch(whiteNoiseGameData.GetMethod("UpdateRank", Hidden), new HarmonyMethod(typeof(Patches.WhiteNoiseGameDataPatch).GetMethod("UpdateRank")));
             Patcher.Patch(typeof(SurvivorData).GetMethod("CreatePerks", Hidden), new HarmonyMethod(typeof(Patches.SurvivorDataPatch).GetMethod("CreatePerks")));
+            var hackerInstance = AccessTools.TypeByName("Logic.Perks.Hacker+Instance");
+            Patcher.Patch(hackerInstance.GetConstructor(new Type[] { typeof(SurvivorData), AccessTools.TypeByName("Logic.Perks.Hacker") }), new HarmonyMethod(typeof(Patches.Hacker).GetMethod("Instance")));
 
             var lobbyPlayerTag = AccessTools.TypeByName("LobbyPlayerTag");
             Patcher.Patch(lobbyPlayerTag.GetMethod("updateOnline", Hidden), postfix: new HarmonyMethod(typeof(Patches.LobbyPlayerTagPatch).GetMethod("updateOnline")));
@@ -131,8 +135,10 @@ namespace Competitive
 
             Patcher.Patch(typeof(GalleryCharacterSkinHandler).GetMethod("GetCharacterPerks"), new HarmonyMethod(typeof(Patches.GalleryCharacterSkinHandlerPatch).GetMethod("GetCharacterPerks")));
             Patcher.Patch(typeof(StageScript).GetMethod("Update", Hidden), postfix: new HarmonyMethod(typeof(Patches.StageScriptPatch).GetMethod("Update")));
+            Patcher.Patch(typeof(StageScript).GetMethod("StartGame"), postfix: new HarmonyMethod(typeof(Patches.StageScriptPatch).GetMethod("StartGame")));
             Patcher.Patch(typeof(GameGlobals).GetMethod("GoalSpawnCount"), new HarmonyMethod(typeof(Patches.GameGlobalsPatch).GetMethod("GoalSpawnCount")));
             Patcher.Patch(typeof(PlayerCameraEffects).GetMethod("Update"), postfix: new HarmonyMethod(typeof(Patches.PlayerCameraEffectsPatch).GetMethod("Update")));
+            Patcher.Patch(typeof(MilkFirstPersonCamera).GetMethod("Update"), postfix: new HarmonyMethod(typeof(Patches.MilkFirstPersonCameraPatch).GetMethod("Update")));
             Patcher.Patch(typeof(GameGlobals).GetMethod("ConsumibleSpawnCountByType"), new HarmonyMethod(typeof(Patches.GameGlobalsPatch).GetMethod("ConsumibleSpawnCountByType")));
             Patcher.Patch(typeof(GameGlobals).GetMethod("FinalePickCount"), new HarmonyMethod(typeof(Patches.GameGlobalsPatch).GetMethod("FinalePickCount")));
             Patcher.Patch(typeof(GameGlobals).GetMethod("FinaleSpawnCount"), new HarmonyMethod(typeof(Patches.GameGlobalsPatch).GetMethod("FinaleSpawnCount")));
@@ -157,6 +163,7 @@ namespace Competitive
             Patcher.Patch(typeof(SurvivorData).GetProperty("CompassUseInterval").GetGetMethod(), new HarmonyMethod(typeof(Patches.SurvivorDataPatch).GetMethod("get_CompassUseInterval")));
             Patcher.Patch(typeof(SurvivorData).GetProperty("GhostLightInterval").GetGetMethod(), new HarmonyMethod(typeof(Patches.SurvivorDataPatch).GetMethod("get_GhostLightInterval")));
             Patcher.Patch(typeof(SurvivorData).GetProperty("LightstickInterval").GetGetMethod(), new HarmonyMethod(typeof(Patches.SurvivorDataPatch).GetMethod("get_LightstickInterval")));
+            Patcher.Patch(typeof(SurvivorData).GetProperty("ShoutInterval").GetGetMethod(), new HarmonyMethod(typeof(Patches.SurvivorDataPatch).GetMethod("get_ShoutInterval")));
 
             Patcher.Patch(typeof(MonsterData).GetMethod("Teleported"), postfix: new HarmonyMethod(typeof(Patches.MonsterDataPatch).GetMethod("Teleported")));
             Patcher.Patch(typeof(MonsterData).GetMethod("StartPlaceTotem"), new HarmonyMethod(typeof(Patches.MonsterDataPatch).GetMethod("StartPlaceTotem")));
@@ -164,10 +171,12 @@ namespace Competitive
             Patcher.Patch(typeof(Flashbang).GetMethod("Start", Hidden), new HarmonyMethod(typeof(Patches.Flashbang).GetMethod("Start")));
             Patcher.Patch(typeof(MonsterBotEntityMovement).GetMethod("UpdateFollowSurvivorPath", Hidden), new HarmonyMethod(typeof(Patches.MonsterBotEntityMovementPatch).GetMethod("UpdateFollowSurvivorPath")));
             Patcher.Patch(typeof(MonsterDefinition).GetMethod("GetStat"), new HarmonyMethod(typeof(Patches.MonsterDefinitionPatch).GetMethod("GetStat")));
+            Patcher.Patch(typeof(MonsterDefinition).GetMethod("GetBaseStat"), new HarmonyMethod(typeof(Patches.MonsterDefinitionPatch).GetMethod("GetBaseStat")));
 
             Patcher.Patch(typeof(LobbySelectTeam).GetMethod("SelectTeam", Hidden), postfix: new HarmonyMethod(typeof(Patches.LobbySelectTeamPatch).GetMethod("Unlocker")));
             Patcher.Patch(typeof(LobbySelectTeam).GetMethod("Update", Hidden), postfix: new HarmonyMethod(typeof(Patches.LobbySelectTeamPatch).GetMethod("Update")));
             Patcher.Patch(typeof(LobbySelectTeam).GetMethod("OnTeamSelected", Hidden), new HarmonyMethod(typeof(Patches.LobbySelectTeamPatch).GetMethod("OnTeamSelected")));
+            Patcher.Patch(typeof(LobbyGalleryHandler).GetMethod("OnCharacterSelected", Hidden), new HarmonyMethod(typeof(Patches.LobbyGalleryHandlerPatch).GetMethod("OnCharacterSelected")));
             Patcher.Patch(typeof(MainMenu).GetMethod("Back"), new HarmonyMethod(typeof(Patches.MainMenuPatch).GetMethod("Back")));
             Patcher.Patch(typeof(GameCompass).GetMethod("Start", Hidden), postfix: new HarmonyMethod(typeof(Patches.GameCompassPatch).GetMethod("Start")));
             Patcher.Patch(typeof(GameAmbienceClassic).GetMethod("Start", Hidden), new HarmonyMethod(typeof(Patches.GameAmbiencceClassicPatch).GetMethod("Start")));
@@ -188,6 +197,7 @@ namespace Competitive
             Patcher.Patch(typeof(MatchLobby).GetMethod("SetAsReady", Hidden), new HarmonyMethod(typeof(Patches.MatchLobbyPatch).GetMethod("SetAsReady")));
             Patcher.Patch(typeof(GameGlobals).GetMethod("SurvivorWoundedSpeed"), new HarmonyMethod(typeof(Patches.GameGlobalsPatch).GetMethod("SurvivorWoundedSpeed")));
             Patcher.Patch(typeof(SurvivorDefinition).GetMethod("GetStat"), new HarmonyMethod(typeof(Patches.SurvivorDefinitionPatch).GetMethod("GetStat")));
+            Patcher.Patch(typeof(SurvivorDefinition).GetMethod("GetBaseStat"), new HarmonyMethod(typeof(Patches.SurvivorDefinitionPatch).GetMethod("GetBaseStat")));
             Patcher.Patch(typeof(MilkNetworkManager).GetMethod("StartGame"), new HarmonyMethod(typeof(Patches.MilkNetworkManagerPatch).GetMethod("StartGame")));
             Patcher.Patch(typeof(SurvivorBotEntityMovement).GetMethod("GetNextBotPath", Hidden), new HarmonyMethod(typeof(Patches.SurvivorBotEntityMovementPatch).GetMethod("GetNextBotPath")));
             Patcher.Patch(typeof(SurvivorBotEntityMovement).GetProperty("Interact").GetGetMethod(), new HarmonyMethod(typeof(Patches.SurvivorBotEntityMovementPatch).GetMethod("Interact")));

@@ -19,9 +19,7 @@ namespace Competitive
 				Vector3 b = StageScript.Instance.LocalCharacter.transform.position;
 				Vector3 a2 = Vector3.up * __instance.HeadOffset.LookOffset * num;
 				Vector3 position = b + a + a2;
-				// A world-space position is written to localPosition, so this places the camera
-				// correctly only while its parent sits at the origin without rotation.
-				__instance.Camera.transform.localPosition = position;
+				__instance.Camera.transform.position = position;
 			}
 		}
 	}

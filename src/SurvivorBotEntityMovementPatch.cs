@@ -80,7 +80,7 @@ namespace Competitive
 						return false;
 					}			
 				}
-				if (__instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>() != null) {
+				if (__instance.Controller.Body.InteractableObject?.GetComponent<PickableConsumible>() != null) {
 					if (!__instance.Controller.Data.CurrentConsumibleItem.HasValue) {
 						__result = false;
 						return false;
