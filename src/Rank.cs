@@ -25,7 +25,7 @@ namespace Competitive
 
         /// <summary>
         /// Rank 20 is the lowest; each full rank's worth of points (pips times 25) lifts one rank.
-        /// 250 points clears ranks 20 and 19 (75 each) and leaves 100, giving rank 18 with 4 pips.
+        /// 250 points clears ranks 20 and 19 (75 each) and rank 18 (100), giving rank 17 with 0 pips.
         /// </summary>
         public static int[] Calculate(int currentPips)
         {

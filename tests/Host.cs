@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Competitive;
 using HarmonyLib;
@@ -28,17 +29,20 @@ namespace Competitive.Tests
 		static Host()
 		{
 			Console.SetOut(TextWriter.Synchronized(Log));
-			// No request leaves this machine: the version URL goes through a local proxy.
-			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
 			Mod = Loader.Load(ModPath);
 			StartLog = Log.ToString();
 		}
 
+		/// <summary>
+		/// No request leaves this machine: the version URL goes through a local proxy, and with no
+		/// version server there nothing answers.
+		/// </summary>
 		protected Host()
 		{
 			Localizer.Unlocalize();
 			Global.IsInvalid = false;
 			Global.IsOutdated = false;
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
 			AI.Reset();
 			Patches.SurvivorBotEntityMovementPatch.CreatureSeen = false;
 			PanelManager.Instance = new PanelManager();
@@ -83,6 +87,18 @@ namespace Competitive.Tests
 				throw e.InnerException;
 			}
 		}
+
+		/// <summary>
+		/// Starts the version server replacement on the DLL's signature and points the mod at it.
+		/// </summary>
+		protected static TcpListener VersionServer(string dll)
+		{
+			TcpListener listener = global::VersionServer.Program.Start(0, dll);
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+			return listener;
+		}
+
+		protected static bool Ranked => (bool)AccessTools.Field(typeof(Localizer), "Ranked").GetValue(null);
 
 		protected static T Get<T>(object target, string field) => (T)AccessTools.Field(target.GetType(), field).GetValue(target);
 
