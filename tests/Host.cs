@@ -58,6 +58,7 @@ namespace Competitive.Tests
 		protected static StageScript Stage(GameModes mode, int survivors = 2, bool botCreature = false, bool botSurvivors = false)
 		{
 			StageScript stage = new StageScript { GameMode = mode, State = StageScript.StageState.Playing, InitialSurvivorCount = survivors, CurrentSurvivorCount = survivors, AliveSurvivorsCount = survivors };
+			StageScript.Instance = stage;
 			stage.Monster = new MonsterController { IsBot = botCreature, Definition = new MonsterDefinition { Id = "Monster" } };
 			stage.Monster.Data = new MonsterData(stage.Monster, new MonsterClothingDefinition { Id = "MonsterOutfit" }, new TotemDefinition());
 			for (int i = 0; i < survivors; i++)
@@ -69,7 +70,6 @@ namespace Competitive.Tests
 				stage.Survivors.Add(survivor);
 			}
 			stage.LocalCharacter = stage.Survivors.Count > 0 ? stage.Survivors[0] : stage.Monster;
-			StageScript.Instance = stage;
 			return stage;
 		}
 
