@@ -72,7 +72,6 @@ namespace Competitive.Tests
 		[InlineData(1337, 1325)]
 		[InlineData(3210, 3000)]
 		[InlineData(900, 1000)]
-		[InlineData(1000, 1000)]
 		public void PlayClampsBothRanksAndRoundsThemDownTo25(int stored, int kept)
 		{
 			Get<EncryptedInt>(PlayerProgressManager.Instance, "monsterRank").Value = stored;

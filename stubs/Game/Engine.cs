@@ -18,7 +18,6 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
@@ -72,7 +71,7 @@ namespace UnityEngine
 
 	public enum ForceMode { Force, Impulse }
 
-	public enum KeyCode { None, Equals, Escape }
+	public enum KeyCode { None, Equals }
 
 	public static class Mathf
 	{
