@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -97,6 +98,11 @@ namespace Competitive.Tests
 			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
 			return listener;
 		}
+
+		/// <summary>
+		/// The panel on top: the last one pushed or switched to.
+		/// </summary>
+		protected static object Top => PanelManager.Instance.Panels.LastOrDefault();
 
 		protected static bool Ranked => (bool)AccessTools.Field(typeof(Localizer), "Ranked").GetValue(null);
 

@@ -66,12 +66,12 @@ namespace Competitive.Tests
 			LobbySelectTeam select = new LobbySelectTeam();
 			Set(select, "lockInteractions", true);
 			Call(select, "OnTeamSelected", Teams.Survivors);
-			Assert.Equal(Teams.Survivors, ((LobbyGalleryHandler)((GalleryListMenu)PanelManager.Instance.Top).Handler).Team);
+			Assert.Equal(Teams.Survivors, ((LobbyGalleryHandler)((GalleryListMenu)Top).Handler).Team);
 			Assert.False(Get<bool>(select, "lockInteractions"));
 			Input.KeysUp.Add(KeyCode.Equals);
 			Call(select, "Update");
 			Input.KeysUp.Clear();
-			Assert.Equal(Teams.Monster, ((LobbyGalleryHandler)((GalleryListMenu)PanelManager.Instance.Top).Handler).Team);
+			Assert.Equal(Teams.Monster, ((LobbyGalleryHandler)((GalleryListMenu)Top).Handler).Team);
 			Assert.Single(PanelManager.Instance.Panels);
 			Assert.False(Get<bool>(select, "lockInteractions"));
 
@@ -79,10 +79,10 @@ namespace Competitive.Tests
 			SurvivorDefinition hannah = new SurvivorDefinition { Id = "ClassicHannah" };
 			Call(handler, "OnCharacterSelected", hannah);
 			Assert.Same(hannah, handler.DefaultCharacter);
-			Assert.Same(hannah, ((LobbySkinGalleryHandler)((GalleryListMenu)PanelManager.Instance.Top).Handler).Character);
+			Assert.Same(hannah, ((LobbySkinGalleryHandler)((GalleryListMenu)Top).Handler).Character);
 			Call(handler, "OnCharacterSelected", new object[] { null });
 			Assert.Null(handler.DefaultCharacter);
-			Assert.Equal("UI/Menu/MatchLobby", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/MatchLobby", Top);
 		}
 
 		[Fact]

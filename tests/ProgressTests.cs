@@ -159,13 +159,13 @@ namespace Competitive.Tests
 			score.LocalScore = new Scoring.MonsterScore();
 			screen = new EndGameProgress();
 			Call(screen, "Start");
-			Assert.Equal(("", true), (screen.EventsLabel.text, screen.FinishedEvents));
+			Assert.Equal(("", true), (screen.EventsLabel.text, Get<bool>(screen, "finishedEvents")));
 
 			GameManager.CurrentGame = null;
 			Set(PlayerProgressManager.Instance, "level", 1000);
 			screen = new EndGameProgress();
 			Call(screen, "Start");
-			Assert.Equal(("", true, "1000:40 -> 1000:0"), (screen.EventsLabel.text, screen.FinishedEvents, screen.LevelBar));
+			Assert.Equal(("", true, "1000:40 -> 1000:0"), (screen.EventsLabel.text, Get<bool>(screen, "finishedEvents"), screen.LevelBar));
 		}
 
 		[Fact]
@@ -175,18 +175,18 @@ namespace Competitive.Tests
 			GameManager.PersistentData = persistent;
 			GameData game = GameManager.CurrentGame = new WhiteNoiseGameData();
 			new EndGameProgress().Continue();
-			Assert.Equal(("UI/Menu/RankedResult", true), (PanelManager.Instance.Top, game.Disposed));
+			Assert.Equal(("UI/Menu/RankedResult", true), (Top, game.Disposed));
 			persistent.GameMode = GameModes.Normal;
 			new EndGameProgress().Continue();
-			Assert.Equal("UI/Menu/MatchLobby", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/MatchLobby", Top);
 			persistent.IsOnline = false;
 			new EndGameProgress().Continue();
-			Assert.Equal(("UI/Menu/MainMenu", null), (PanelManager.Instance.Top, GameManager.CurrentGame));
+			Assert.Equal(("UI/Menu/MainMenu", null), (Top, GameManager.CurrentGame));
 			new EndGameProgress().Continue();
-			Assert.Equal("UI/Menu/MainMenu", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/MainMenu", Top);
 
 			Call(new RankedResult(), "Continue");
-			Assert.Equal("UI/Menu/MatchLobby", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/MatchLobby", Top);
 		}
 
 		[Fact]

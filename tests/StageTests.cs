@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Logic.Perks;
 using Logic.Perks.Monster;
@@ -110,13 +111,13 @@ namespace Competitive.Tests
 				new ReduceSurvivorStatPerTotemsPlaced { Id = "Corruption", MultiplierPerTotem = 0.02f }, new MarkSurvivorsOnDetection { Id = "Telepathy" }, new TotemPerk { Id = "Other", AllowInClassicMode = false },
 			});
 			MonsterData data = new MonsterData(stage.Monster, new MonsterClothingDefinition(), totems);
-			Assert.Equal(AIDifficulties.VeryHigh, stage.Difficulty);
+			Assert.Equal(AIDifficulties.VeryHigh, Get<AIDifficulties>(stage, "difficulty"));
 			Assert.Equal((4, 4), (data.Endurance.Value, data.Endurance.MaxValue));
 
 			Call(data, "CreatePerks", false);
-			IncreaseStatWhenBanished adaptation = Assert.IsType<IncreaseStatWhenBanished>(Assert.Single(data.Perks).Perk);
+			IncreaseStatWhenBanished adaptation = Assert.IsType<IncreaseStatWhenBanished>(Assert.Single(Get<List<MonsterPerkInstance>>(data, "perks")).Perk);
 			Assert.Equal((14, 0.05f), (adaptation.MaxTimes, adaptation.Multiplier));
-			Perk[] perks = data.TotemPerks.Select(p => p.Perk).ToArray();
+			Perk[] perks = Get<List<TotemPerkInstance>>(data, "totemPerks").Select(p => p.Perk).ToArray();
 			ChangeSurvivorStatNearTotem minion = Assert.IsType<ChangeSurvivorStatNearTotem>(perks[0]);
 			Assert.Equal((24f, 0.5f, SurvivorData.BuffedStats.Speed), (minion.Distance, minion.Multiplier, minion.Stat));
 			ReduceSurvivorStatPerTotemsPlaced maim = Assert.IsType<ReduceSurvivorStatPerTotemsPlaced>(perks[1]);
@@ -137,13 +138,13 @@ namespace Competitive.Tests
 			Assert.Equal(1.1f, data.GetBuffedStat(MonsterData.BuffedStats.RecoverInvisibility).Value, 4);
 
 			Call(data, "CreatePerks", true);
-			Assert.Equal(17, data.TotemPerks.Count);
+			Assert.Equal(17, Get<List<TotemPerkInstance>>(data, "totemPerks").Count);
 			data.SetAutoBalanceBoost(2f);
 			Assert.Equal(0f, data.AutoBalanceBoost);
 
 			stage = Stage(GameModes.Normal);
 			data = new MonsterData(stage.Monster, new MonsterClothingDefinition(), new TotemDefinition());
-			Assert.Equal((3, AIDifficulties.Low), (data.Endurance.MaxValue, stage.Difficulty));
+			Assert.Equal((3, AIDifficulties.Low), (data.Endurance.MaxValue, Get<AIDifficulties>(stage, "difficulty")));
 		}
 
 		[Fact]
@@ -183,11 +184,12 @@ namespace Competitive.Tests
 			((SurvivorDefinition)survivor.Definition).Perks.AddRange(new SurvivorPerk[] { new SurvivorPerk { Id = "BigBoy" }, new SurvivorPerk { Id = "Elder" }, new Agility { Id = "Agility" }, new SurvivorStatModifier { Id = "Deaf" }, new Hacker { Id = "Hacker" } });
 			SurvivorData data = survivor.Data;
 			Call(data, "CreatePerks", false);
-			Assert.Equal(new[] { "Agility", "Deaf", "Hacker" }, data.Perks.Select(p => p.Perk.Id));
-			Assert.Equal(1.2f, ((Agility)data.Perks[0].Perk).Multiplier);
-			Assert.Equal(0.7f, ((SurvivorStatModifier)data.Perks[1].Perk).Multiplier);
-			Assert.IsType<Hacker.Instance>(data.Perks[2]);
-			Assert.Equal(1f, ((Hacker)data.Perks[2].Perk).ItemEffectMultiplier);
+			List<SurvivorPerkInstance> created = Get<List<SurvivorPerkInstance>>(data, "perks");
+			Assert.Equal(new[] { "Agility", "Deaf", "Hacker" }, created.Select(p => p.Perk.Id));
+			Assert.Equal(1.2f, ((Agility)created[0].Perk).Multiplier);
+			Assert.Equal(0.7f, ((SurvivorStatModifier)created[1].Perk).Multiplier);
+			Assert.IsType<Hacker.Instance>(created[2]);
+			Assert.Equal(1f, ((Hacker)created[2].Perk).ItemEffectMultiplier);
 
 			Assert.Equal((90f, 80f, 60f, 10f), (data.CompassUseInterval, data.GhostLightInterval, data.LightstickInterval, data.ShoutInterval));
 			data.IsGhost = true;

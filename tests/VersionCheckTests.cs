@@ -16,7 +16,7 @@ namespace Competitive.Tests
 				menu.RankedButtonClick();
 			Assert.True(Ranked);
 			Assert.Equal("You walk backwards [FFDD22]20[-]% faster", Localization.dictionary["Perk_Agility_Description"][0]);
-			Assert.Equal("UI/Menu/RankedMenu", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/RankedMenu", Top);
 
 			PanelManager.Instance = new PanelManager();
 			using (VersionServer(OtherDll))
@@ -29,7 +29,7 @@ namespace Competitive.Tests
 			PanelManager.Instance = new PanelManager();
 			menu.RankedButtonClick();
 			Assert.Contains("[Competitive] [ERROR] System.Net.WebException", Log.ToString());
-			Assert.Equal("UI/Menu/RankedMenu", PanelManager.Instance.Top);
+			Assert.Equal("UI/Menu/RankedMenu", Top);
 
 			foreach (System.Action click in new System.Action[] { menu.CustomGameButtonClick, menu.FindGamesButtonClick, menu.QuickPlayButtonClick, menu.StartSoloGameButtonClick })
 			{

@@ -46,8 +46,6 @@ public class PanelManager
 	public readonly List<object> Panels = new List<object>();
 	public string MessageBox;
 
-	public object Top => Panels.LastOrDefault();
-
 	public void Push(string path, bool fade)
 	{
 		Panels.Add(path);
@@ -324,8 +322,6 @@ public class EndGameProgress : MonoBehaviour
 	public UILabel EventsLabel = new UILabel();
 	public string LevelBar;
 	bool finishedEvents;
-
-	public bool FinishedEvents => finishedEvents;
 
 	void Start() { }
 

@@ -44,8 +44,6 @@ public class StageScript : MonoBehaviour
 	public GameObject NearestBotGoal;
 	AIDifficulties difficulty;
 
-	public AIDifficulties Difficulty => difficulty;
-
 	public GameObject GetNearestBotGoal(Vector3 position) => NearestBotGoal;
 
 	public void StartGame()
@@ -126,8 +124,6 @@ public class MonsterData
 		totemDefinition = totem;
 	}
 
-	public List<MonsterPerkInstance> Perks => perks;
-	public List<TotemPerkInstance> TotemPerks => totemPerks;
 	public BuffedFloat Instinct => GetBuffedStat(BuffedStats.Instinct);
 
 	public BuffedFloat GetBuffedStat(BuffedStats stat)
@@ -186,7 +182,6 @@ public class SurvivorData
 		characterDefinition = controller.Definition as SurvivorDefinition;
 	}
 
-	public List<SurvivorPerkInstance> Perks => perks;
 	public int LivesLeft => Lives.Value;
 	public float CompassUseInterval => 60f;
 	public float GhostLightInterval => 60f;
