@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Text;
+using System.Collections.Generic;
 using HarmonyLib;
 using System.Reflection;
 using Milkstone.Utils;
@@ -13,25 +14,26 @@ namespace Competitive
 	{
 		public static class LobbyPlayerTagPatch
 		{
-			static float UpdateTimer;
+			static Dictionary<object, float> UpdateTimer = new Dictionary<object, float>();
 
 			/// <summary>
-			/// Restarts the refresh timer when a tag wakes.
+			/// Restarts this tag's refresh timer when it wakes; each tag keeps its own.
 			/// </summary>
-			public static void Awake()
+			public static void Awake(object __instance)
 			{
-				UpdateTimer = 0;
+				UpdateTimer[__instance] = 0;
 			}
 			/// <summary>
 			/// Replaces the tag update and skips the original. The widget is hidden and the icons
-			/// cleared before updateOnline refills them. Refreshes are spaced 0.25 seconds apart.
+			/// cleared before updateOnline refills them. Each tag refreshes every 0.25 seconds.
 			/// </summary>
 			public static bool Update(object __instance, StringBuilder ___iconBuilder, ref float ___lastAlpha, MilkUIButtonController ___mbc, UIWidget ___widget)
 			{
-				UpdateTimer -= Time.deltaTime;
-				if (UpdateTimer > 0)
+				UpdateTimer.TryGetValue(__instance, out float timer);
+				UpdateTimer[__instance] = timer - Time.deltaTime;
+				if (UpdateTimer[__instance] > 0)
 					return false;
-				UpdateTimer = 0.25f;
+				UpdateTimer[__instance] = 0.25f;
 
 				___widget.alpha = 0;
 				___iconBuilder.Length = 0;
@@ -106,11 +108,11 @@ namespace Competitive
 						___iconBuilder.Append("{Talk}");
 					}
 					___iconBuilder.Append(" {PingGood}");
-					___PingLabel.color = Color.green;
 					if (___IconLabel != null)
 						___IconLabel.text = ___iconBuilder.ToString();
 					if (___PingLabel != null)
 					{
+						___PingLabel.color = Color.green;
 						// Round-trip seconds become milliseconds and are halved. For example, 0.08
 						// s gives 80 ms, shown as 40.
 						int num = Mathf.RoundToInt(___pb.ServerRTT * 1000f) / 2;

@@ -33,7 +33,7 @@ namespace Competitive
 				return false;
 			}
 			/// <summary>
-			/// Unlike GetBaseStat, any stat not listed falls through to Horror.
+			/// As in GetBaseStat, unlisted stats start at Medium.
 			/// </summary>
 			public static bool GetStat(object[] __args, MonsterDefinition __instance, ref SurvivorStatValues __result)
 			{
@@ -48,7 +48,7 @@ namespace Competitive
 					stat == MonsterStats.Resistance ? __instance.Resistance :
 					stat == MonsterStats.Power ? __instance.Power :
 					stat == MonsterStats.Strength ? __instance.Strength
-					: __instance.Horror;
+					: stat == MonsterStats.Horror ? __instance.Horror : SurvivorStatValues.Medium;
 				// Character offsets come first, then outfit offsets. Each is optional per id and
 				// per stat.
 				if (Balance.Monsters.Differences.ContainsKey(__instance.Id))

@@ -66,7 +66,7 @@ namespace Competitive
 							if (survivor.Data.FinaleKeyBeingOpened == null)
 								continue;
 							if (__instance.Controller.Body.InteractableObject == survivor.Data.FinaleKeyBeingOpened.gameObject)
-								keyGoals.Add(survivorTargetGoal);
+								keyGoals.Add(survivor.Data.FinaleKeyBeingOpened.gameObject);
 						}
 						if (keyGoals.Contains(__instance.Controller.Body.InteractableObject)) {
 							__result = false;

@@ -162,6 +162,9 @@ namespace Competitive.Tests
 			Assert.False(movement.Interact);
 			leader.Body.InteractableObject = new GameObject("Door");
 			Assert.True(movement.Interact);
+			follower.Data.FinaleKeyBeingOpened = new FinaleKeyInstance();
+			leader.Body.InteractableObject = follower.Data.FinaleKeyBeingOpened.gameObject;
+			Assert.False(movement.Interact);
 
 			AI.Leader = leader;
 			leader.transform.position = follower.transform.position = new Vector3(10f, 0f, 0f);

@@ -113,6 +113,13 @@ namespace Competitive.Tests
 			Call(tag, "Update");
 			Assert.Equal("[ab713c]Rank 20[-] {Monster} (0 / 3)", tag.Level.text);
 			Assert.Equal("{Mute} {PingGood}", tag.IconLabel.text);
+			LobbyPlayerTag other = new LobbyPlayerTag { PingLabel = null };
+			Set(other, "pb", player);
+			Call(other, "Awake");
+			Time.deltaTime = 0.125f;
+			Call(tag, "Update");
+			Call(other, "Update");
+			Assert.Equal(("[ab713c]Rank 20[-] {Monster} (0 / 3)", "{Mute} {PingGood}"), (other.Level.text, other.IconLabel.text));
 
 			((WhiteNoiseNetworkServerBehaviour)MilkNetworkManager.singleton.ServerBehaviour).GameMode = GameModes.Normal;
 			tag.Level.text = "Level 3";

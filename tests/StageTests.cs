@@ -51,8 +51,7 @@ namespace Competitive.Tests
 			Assert.Equal(SurvivorStatValues.Low, hannah.GetStat(SurvivorStats.Vitality, coat));
 			Assert.Equal(SurvivorStatValues.VeryHigh, brute.GetBaseStat(MonsterStats.Perception));
 			Assert.Equal(SurvivorStatValues.Low, brute.GetBaseStat(MonsterStats.Endurance));
-			// GetStat falls through to Horror for the stats it does not list.
-			Assert.Equal(SurvivorStatValues.High, brute.GetStat(MonsterStats.Perception, hide));
+			Assert.Equal(SurvivorStatValues.VeryHigh, brute.GetStat(MonsterStats.Perception, hide));
 			Assert.Equal(SurvivorStatValues.Medium, brute.GetStat(MonsterStats.Power, hide));
 			Assert.Equal(SurvivorStatValues.Medium, flashlight.GetStat(SurvivorStats.Speed));
 			Assert.Equal(SurvivorStatValues.High, flashlight.GetStat(SurvivorStats.Endurance));
