@@ -30,8 +30,8 @@ namespace Competitive
 			public static bool Update(object __instance, StringBuilder ___iconBuilder, ref float ___lastAlpha, MilkUIButtonController ___mbc, UIWidget ___widget)
 			{
 				UpdateTimer.TryGetValue(__instance, out float timer);
-				UpdateTimer[__instance] = timer - Time.deltaTime;
-				if (UpdateTimer[__instance] > 0)
+				UpdateTimer[__instance] = timer -= Time.deltaTime;
+				if (timer > 0)
 					return false;
 				UpdateTimer[__instance] = 0.25f;
 

@@ -281,8 +281,6 @@ namespace Pathfinding
 
 	public class FleePath : ABPath
 	{
-		static readonly System.Random generator = new System.Random();
-
 		/// <summary>
 		/// Ends somewhere away from the point to avoid, at a distance and angle that differ from
 		/// call to call.
@@ -292,8 +290,8 @@ namespace Pathfinding
 			UnityEngine.Vector3 away = start - avoid;
 			away.y = 0f;
 			away.Normalize();
-			UnityEngine.Quaternion turn = UnityEngine.Quaternion.AngleAxis((float)(generator.NextDouble() * 120.0 - 60.0), UnityEngine.Vector3.up);
-			return new FleePath { startPoint = start, endPoint = start + turn * away * (float)(5.0 + generator.NextDouble() * 25.0) };
+			UnityEngine.Quaternion turn = UnityEngine.Quaternion.AngleAxis(UnityEngine.Random.Range(-60f, 60f), UnityEngine.Vector3.up);
+			return new FleePath { startPoint = start, endPoint = start + turn * away * UnityEngine.Random.Range(5f, 30f) };
 		}
 	}
 }
