@@ -13,7 +13,8 @@ namespace Competitive
 			/// </summary>
 			public static void Handler(Exception __exception)
 			{
-				Melon.Instance.LoggerInstance.Error(__exception);
+				if (__exception != null)
+					Melon.Instance.LoggerInstance.Error(__exception);
 			}
 		}
 	}

@@ -102,9 +102,8 @@ namespace Competitive
 					{
 						Melon.Instance.LoggerInstance.Error(ex);
 					}
-					// After a failed request no menu is pushed, and the original click stays
-					// skipped.
-					return false;
+					// After a failed request the original click runs and opens the play menu.
+					return true;
 				}catch (Exception e) {
 					Melon.Instance.LoggerInstance.Error(e);
 					return true;

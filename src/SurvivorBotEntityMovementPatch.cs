@@ -48,7 +48,7 @@ namespace Competitive
 			/// </summary>
 			public static bool Interact(SurvivorBotEntityMovement __instance, ref bool __result)
 			{
-				if (__instance.Controller.Body.InteractableObject != null) {
+				if (__instance.Controller.Body.InteractableObject != null && __instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>() == null) {
 					if (StageScript.Instance.IsFinale) {
 						List<GameObject> keyGoals = new List<GameObject>();
 						FieldInfo targetGoalField = typeof(SurvivorBotEntityMovement).GetField("targetGoal", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -81,12 +81,12 @@ namespace Competitive
 					}			
 				}
 				if (__instance.Controller.Body.InteractableObject?.GetComponent<PickableConsumible>() != null) {
-					if (!__instance.Controller.Data.CurrentConsumibleItem.HasValue) {
+					if (__instance.Controller.Data.CurrentConsumibleItem.HasValue) {
 						__result = false;
 						return false;
 					}
 					foreach (SurvivorController survivor2 in StageScript.Instance.Survivors) {
-						if (survivor2.Data.ConsumibleBeingPicked.gameObject == __instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>().gameObject && survivor2 != __instance.Controller) {
+						if (survivor2.Data.ConsumibleBeingPicked != null && survivor2.Data.ConsumibleBeingPicked.gameObject == __instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>().gameObject && survivor2 != __instance.Controller) {
 							__result = false;
 							return false;
 						}
@@ -133,7 +133,7 @@ namespace Competitive
 						if (survivor != AI.Leader && __instance.Controller == survivor)
 							found = true;
 					}
-					if (!found)
+					if (!found && __instance.Controller != AI.Leader)
 						AI.Followers.Add(__instance.Controller);
 					// While the creature holds another survivor who still has lives left, any bot
 					// within 32 units sprints at it.

@@ -108,6 +108,8 @@ namespace Competitive.Tests
 			Assert.Equal((States.MovingTowardsGoal, 1f, new Vector3(100f, 0f, 0f)), (State(first), args[0], args[1]));
 			Assert.Equal(new Vector3(20f, 0f, 0f), Next(second).endPoint);
 			Assert.Equal((States.Following, true), (State(second), Sprint(second)));
+			Next(first);
+			Assert.Equal(new[] { second }, AI.Followers);
 
 			FinaleKeyInstance key = new FinaleKeyInstance(), other = new FinaleKeyInstance(), picked = new FinaleKeyInstance { IsPicked = true };
 			key.transform.position = new Vector3(70f, 0f, 0f);
@@ -164,6 +166,14 @@ namespace Competitive.Tests
 			Assert.True(movement.Interact);
 			follower.Data.FinaleKeyBeingOpened = new FinaleKeyInstance();
 			leader.Body.InteractableObject = follower.Data.FinaleKeyBeingOpened.gameObject;
+			Assert.False(movement.Interact);
+			PickableConsumible item = new GameObject("Item").AddComponent<PickableConsumible>();
+			leader.Body.InteractableObject = item.gameObject;
+			Assert.True(movement.Interact);
+			leader.Data.CurrentConsumibleItem = ConsumibleItems.Bandana;
+			Assert.False(movement.Interact);
+			leader.Data.CurrentConsumibleItem = null;
+			follower.Data.ConsumibleBeingPicked = item;
 			Assert.False(movement.Interact);
 
 			AI.Leader = leader;

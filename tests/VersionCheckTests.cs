@@ -61,7 +61,7 @@ namespace Competitive.Tests
 			Global.IsOutdated = false;
 			PanelManager.Instance = new PanelManager();
 			menu.PlayButtonClick();
-			Assert.Empty(PanelManager.Instance.Panels);
+			Assert.Equal(new object[] { "UI/Menu/PlayMenu" }, PanelManager.Instance.Panels);
 			Assert.Contains("[Competitive] [ERROR] System.Net.WebException", Log.ToString());
 
 			menu.Back();
