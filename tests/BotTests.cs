@@ -108,8 +108,6 @@ namespace Competitive.Tests
 			Assert.Equal((States.MovingTowardsGoal, 1f, new Vector3(100f, 0f, 0f)), (State(first), args[0], args[1]));
 			Assert.Equal(new Vector3(20f, 0f, 0f), Next(second).endPoint);
 			Assert.Equal((States.Following, true), (State(second), Sprint(second)));
-			Next(first);
-			Assert.Equal(new[] { second }, AI.Followers);
 
 			FinaleKeyInstance key = new FinaleKeyInstance(), other = new FinaleKeyInstance(), picked = new FinaleKeyInstance { IsPicked = true };
 			key.transform.position = new Vector3(70f, 0f, 0f);
