@@ -179,8 +179,8 @@ namespace Competitive
             Patcher.Patch(typeof(LobbyGalleryHandler).GetMethod("OnCharacterSelected", Hidden), new HarmonyMethod(typeof(Patches.LobbyGalleryHandlerPatch).GetMethod("OnCharacterSelected")));
             Patcher.Patch(typeof(MainMenu).GetMethod("Back"), new HarmonyMethod(typeof(Patches.MainMenuPatch).GetMethod("Back")));
             Patcher.Patch(typeof(GameCompass).GetMethod("Start", Hidden), postfix: new HarmonyMethod(typeof(Patches.GameCompassPatch).GetMethod("Start")));
-            Patcher.Patch(typeof(GameAmbienceClassic).GetMethod("Start", Hidden), new HarmonyMethod(typeof(Patches.GameAmbiencceClassicPatch).GetMethod("Start")));
-            Patcher.Patch(typeof(GameAmbienceClassic).GetMethod("updateAmbience", Hidden), new HarmonyMethod(typeof(Patches.GameAmbiencceClassicPatch).GetMethod("updateAmbience")));
+            Patcher.Patch(typeof(GameAmbienceClassic).GetMethod("Start", Hidden), new HarmonyMethod(typeof(Patches.GameAmbienceClassicPatch).GetMethod("Start")));
+            Patcher.Patch(typeof(GameAmbienceClassic).GetMethod("updateAmbience", Hidden), new HarmonyMethod(typeof(Patches.GameAmbienceClassicPatch).GetMethod("updateAmbience")));
             Patcher.Patch(typeof(MonsterBotEntityMovement).GetProperty("Teleport").GetGetMethod(), new HarmonyMethod(typeof(Patches.MonsterBotEntityMovementPatch).GetMethod("get_Teleport")));
             Patcher.Patch(typeof(FlashlightDefinition).GetMethod("GetStat"), new HarmonyMethod(typeof(Patches.FlashlightDefinitionPatch).GetMethod("GetStat")));
             Patcher.Patch(typeof(SurvivorData).GetConstructor(new Type[] { typeof(SurvivorController), typeof(SurvivorClothingDefinition), typeof(FlashlightDefinition) }),

@@ -5,7 +5,7 @@ namespace Competitive
 {
 	public static partial class Patches
 	{
-		public static class GameAmbiencceClassicPatch
+		public static class GameAmbienceClassicPatch
 		{
 			/// <summary>
 			/// In ranked the jukebox is stopped when the ambience starts.
