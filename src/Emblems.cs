@@ -67,8 +67,8 @@ namespace Competitive
                 rank = Rank.Calculate(survivor.Rank - 1000)[0];
                 pips = Rank.Calculate(survivor.Rank - 1000)[1];
                 // The flash count is only reachable through a non-public field, read by name.
-                FieldInfo external_info = typeof(Scoring.SurvivorScore).GetField("monsterFlashes", BindingFlags.NonPublic | BindingFlags.Instance);
-                int flashes = Mathf.Clamp((int)external_info.GetValue(survivor), 0, 4);
+                FieldInfo flashes_field = typeof(Scoring.SurvivorScore).GetField("monsterFlashes", BindingFlags.NonPublic | BindingFlags.Instance);
+                int flashes = Mathf.Clamp((int)flashes_field.GetValue(survivor), 0, 4);
                 int saves = Math.Min(Math.Max(survivor.PartnersSaved, 0), 4);
                 // Surviving is all or nothing, worth the full 4 points.
                 int survival = (survivor.Survived) ? 4 : 0;

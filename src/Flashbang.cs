@@ -19,18 +19,18 @@ namespace Competitive
 				if (!Localizer.Ranked)
 					return true;
 				___startTime = Time.time;
-				Rigidbody component = __instance.GetComponent<Rigidbody>();
-				if (component != null)
+				Rigidbody body = __instance.GetComponent<Rigidbody>();
+				if (body != null)
 				{
 					// The direction is forward, turned up to 10 degrees either side, plus 0.5–0.6
 					// upward. It is normalized so the impulse is always 9.
-					Vector3 a = Quaternion.Lerp(Quaternion.AngleAxis(-10f, Vector3.up), Quaternion.AngleAxis(10f, Vector3.up), Random.value) * __instance.transform.forward + Vector3.up * Random.Range(0.5f, 0.6f);
-					a.Normalize();
-					component.AddForce(a * 9f, ForceMode.Impulse);
+					Vector3 direction = Quaternion.Lerp(Quaternion.AngleAxis(-10f, Vector3.up), Quaternion.AngleAxis(10f, Vector3.up), Random.value) * __instance.transform.forward + Vector3.up * Random.Range(0.5f, 0.6f);
+					direction.Normalize();
+					body.AddForce(direction * 9f, ForceMode.Impulse);
 					// Random.Range with int arguments excludes the maximum, so each torque is 3 to
 					// 7.
-					component.AddRelativeTorque(Vector3.right * Random.Range(3, 8));
-					component.AddRelativeTorque(Vector3.up * Random.Range(3, 8));
+					body.AddRelativeTorque(Vector3.right * Random.Range(3, 8));
+					body.AddRelativeTorque(Vector3.up * Random.Range(3, 8));
 				}
 				__instance.StartCoroutine(UpdateLight(__instance, ___survivor));
 				return false;

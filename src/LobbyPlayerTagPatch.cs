@@ -115,9 +115,9 @@ namespace Competitive
 						___PingLabel.color = Color.green;
 						// Round-trip seconds become milliseconds and are halved. For example, 0.08
 						// s gives 80 ms, shown as 40.
-						int num = Mathf.RoundToInt(___pb.ServerRTT * 1000f) / 2;
+						int ping = Mathf.RoundToInt(___pb.ServerRTT * 1000f) / 2;
 						___PingLabel.width = 16;
-						___PingLabel.text = GameMath.IntToString(num);
+						___PingLabel.text = GameMath.IntToString(ping);
 					}
 				}
 			}

@@ -31,9 +31,9 @@ namespace Competitive
 					// Ranks are held in EncryptedInt and read and written only through its Value
 					// property.
 					Type encryptedIntType = AccessTools.TypeByName("Logic.EncryptedInt");
-					PropertyInfo intWrapper = encryptedIntType.GetProperty("Value");
-					MethodInfo getter = intWrapper.GetGetMethod();
-					MethodInfo setter = intWrapper.GetSetMethod();
+					PropertyInfo valueProperty = encryptedIntType.GetProperty("Value");
+					MethodInfo getter = valueProperty.GetGetMethod();
+					MethodInfo setter = valueProperty.GetSetMethod();
 
 					FieldInfo monsterRank = typeof(PlayerProgressManager).GetField("monsterRank", BindingFlags.NonPublic | BindingFlags.Instance);
 					FieldInfo lastMonsterRankVariation = typeof(PlayerProgressManager).GetField("lastMonsterRankVariation", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -35,7 +35,7 @@ namespace Competitive
 						Type spawnListType = spawnList.GetType();
 						MethodInfo addMethod = spawnListType.GetMethod("Add");
 						MethodInfo getCountMethod = spawnListType.GetProperty("Count").GetGetMethod();
-						PropertyInfo getIndexMethod = spawnListType.GetProperty("Item");
+						PropertyInfo itemProperty = spawnListType.GetProperty("Item");
 						int numPlayers = (int)getCountMethod.Invoke(spawnList, null);
 
 						Type playerSpawnDataType = AccessTools.TypeByName("PlayerSpawnData");
@@ -49,7 +49,7 @@ namespace Competitive
 						byte spawnPointIndex = 0;
 						int survivors = 0;
 						for (int i = 0; i < numPlayers; i++) {
-							object spawn = getIndexMethod.GetValue(spawnList, new object[] { i });
+							object spawn = itemProperty.GetValue(spawnList, new object[] { i });
 							SurvivorDefinition survivorCharacter = CharacterManager.GetSurvivor(
 								((ClothingDefinition)ClothingField.GetValue(spawn)).CharacterId
 							);
@@ -109,12 +109,12 @@ namespace Competitive
 							numPlayers++;
 
 							Type whiteNoiseNetworkPlayerBehaviourType = AccessTools.TypeByName("WhiteNoiseNetworkPlayerBehaviour");
-							object wnnpb = pb.GetComponent(whiteNoiseNetworkPlayerBehaviourType);
-							if (wnnpb == null)
+							object playerBehaviour = pb.GetComponent(whiteNoiseNetworkPlayerBehaviourType);
+							if (playerBehaviour == null)
 								continue;
 							Teams? selectedTeam = (Teams?)(whiteNoiseNetworkPlayerBehaviourType
 								.GetField("selectedTeam", BindingFlags.NonPublic | BindingFlags.Instance)
-								.GetValue(wnnpb));
+								.GetValue(playerBehaviour));
 							if (selectedTeam == null)
 								continue;
 							if (selectedTeam != null)
@@ -134,12 +134,12 @@ namespace Competitive
 							finalNumPlayers++;
 					}
 
-					bool value = ready && (!NetworkServer.active || numPlayers == finalNumPlayers);
-					__result = value;
-					if (value)
+					bool readyToBegin = ready && (!NetworkServer.active || numPlayers == finalNumPlayers);
+					__result = readyToBegin;
+					if (readyToBegin)
 					{
 						FieldInfo ReadyToBeginField = typeof(MilkNetworkManager).GetField("readyToBegin", BindingFlags.NonPublic | BindingFlags.Instance);
-						ReadyToBeginField.SetValue(__instance, value);
+						ReadyToBeginField.SetValue(__instance, readyToBegin);
 						((MatchLobby)matchLobby.Instance).StartCountdown();
 					}
 					return false;

@@ -91,20 +91,20 @@ namespace Competitive
 			}
 			/// <summary>
 			/// Rebuilds creature and totem perks in versus and skips the original. Null perks are
-			/// skipped, and so are perks not allowed in classic mode when the flag is set.
+			/// skipped, and so are perks not allowed in classic mode when classicMode is set.
 			/// </summary>
 			public static bool CreatePerks(object[] __args, MonsterData __instance, MonsterDefinition ___characterDefinition, List<MonsterPerkInstance> ___perks, TotemDefinition ___totemDefinition, List<TotemPerkInstance> ___totemPerks)
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				bool flag = (bool)__args[0];
+				bool classicMode = (bool)__args[0];
 				foreach (MonsterPerk monsterPerk in ___characterDefinition.Perks)
 				{
 					if (monsterPerk == null)
 					{
 						continue;
 					}
-					if (flag && !monsterPerk.AllowInClassicMode)
+					if (classicMode && !monsterPerk.AllowInClassicMode)
 					{
 						continue;
 					}
@@ -131,7 +131,7 @@ namespace Competitive
 					{
 						continue;
 					}
-					if (flag && !totemPerk.AllowInClassicMode)
+					if (classicMode && !totemPerk.AllowInClassicMode)
 					{
 						continue;
 					}
@@ -179,7 +179,7 @@ namespace Competitive
 						{
 							// Disturbing applies 0.075 per totem to light source, so 4 totems give
 							// 0.3.
-							ReduceSurvivorStatPerTotemsPlaced newNervous = new ReduceSurvivorStatPerTotemsPlaced
+							ReduceSurvivorStatPerTotemsPlaced newDisturbing = new ReduceSurvivorStatPerTotemsPlaced
 							{
 								Id = "Disturbing",
 								MaxSoftCap = 1000,
@@ -192,7 +192,7 @@ namespace Competitive
 								}
 							};
 
-							___totemPerks.Add(newNervous.CreateInstance(__instance));
+							___totemPerks.Add(newDisturbing.CreateInstance(__instance));
 							continue;
 						}
 						if (totemPerk.Id == "Unnerving")

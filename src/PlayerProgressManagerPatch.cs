@@ -29,8 +29,8 @@ namespace Competitive
 					Type gameType = AccessTools.TypeByName("Logic.Mode.WhiteNoiseGameData");
 					MethodInfo tryGetCurrentGameMethod = typeof(GameManager).GetMethod("TryGetCurrentGame").MakeGenericMethod(new Type[] { gameType });
 					Type encryptedIntType = AccessTools.TypeByName("Logic.EncryptedInt");
-					PropertyInfo intWrapper = encryptedIntType.GetProperty("Value");
-					MethodInfo setter = intWrapper.GetSetMethod();
+					PropertyInfo valueProperty = encryptedIntType.GetProperty("Value");
+					MethodInfo setter = valueProperty.GetSetMethod();
 					object[] gameArgs = { null };
 					tryGetCurrentGameMethod.Invoke(null, gameArgs);
 					object gameData = gameArgs[0];

@@ -51,8 +51,8 @@ namespace Competitive
 					{
 						if (survivorController != null && survivor == survivorController)
 							continue;
-						Renderer[] componentsInChildren = ((Component)survivor).gameObject.GetComponentsInChildren<Renderer>();
-						foreach (Renderer renderer in componentsInChildren)
+						Renderer[] renderers = ((Component)survivor).gameObject.GetComponentsInChildren<Renderer>();
+						foreach (Renderer renderer in renderers)
 						{
 							renderer.enabled = false;
 						}

@@ -85,8 +85,8 @@ namespace Competitive
 						__result = false;
 						return false;
 					}
-					foreach (SurvivorController survivor2 in StageScript.Instance.Survivors) {
-						if (survivor2.Data.ConsumibleBeingPicked != null && survivor2.Data.ConsumibleBeingPicked.gameObject == __instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>().gameObject && survivor2 != __instance.Controller) {
+					foreach (SurvivorController other in StageScript.Instance.Survivors) {
+						if (other.Data.ConsumibleBeingPicked != null && other.Data.ConsumibleBeingPicked.gameObject == __instance.Controller.Body.InteractableObject.GetComponent<PickableConsumible>().gameObject && other != __instance.Controller) {
 							__result = false;
 							return false;
 						}

@@ -110,10 +110,10 @@ namespace Competitive
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				bool flag = (bool)__args[0];
+				bool classicMode = (bool)__args[0];
 				foreach (SurvivorPerk survivorPerk in ___characterDefinition.Perks)
 				{
-					if (survivorPerk == null || (flag && !survivorPerk.AllowInClassicMode) || survivorPerk.Id == "BigBoy" || survivorPerk.Id == "Elder")
+					if (survivorPerk == null || (classicMode && !survivorPerk.AllowInClassicMode) || survivorPerk.Id == "BigBoy" || survivorPerk.Id == "Elder")
 					{
 						continue;
 					}
