@@ -20,9 +20,8 @@ namespace Competitive
 				}
 				else
 				{
-					float gap = (float)wounded.MaxValue - (float)wounded.Value;
-					float num = 0.05f * gap;
-					__result = 1f - num / bonus;
+					float gap = wounded.MaxValue - wounded.Value;
+					__result = 1f - 0.05f * gap / bonus;
 				}
 				return false;
 			}
@@ -128,7 +127,6 @@ namespace Competitive
 				if (!Localizer.Ranked)
 					return true;
 				try {
-					int survivorCount = (int)__args[0];
 					__result = 6;
 					return false;
 				}catch (Exception e) {
@@ -144,7 +142,6 @@ namespace Competitive
 				if (!Localizer.Ranked)
 					return true;
 				try {
-					int survivorCount = (int)__args[0];
 					__result = 6;
 					return false;
 				}catch (Exception e) {

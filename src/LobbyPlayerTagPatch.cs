@@ -80,7 +80,6 @@ namespace Competitive
 				);
 				if (whiteNoiseNetworkPlayerBehaviour.Instance == null)
 					return;
-				int Level = (int)whiteNoiseNetworkPlayerBehaviour.Property["Level"];
 				// Both ranks are read, but only the one for the selected team is shown. A null
 				// team compares as default(Teams).
 				int monsterRank = (int)whiteNoiseNetworkPlayerBehaviour["GetRank"].Invoke(new object[] { Teams.Monster });

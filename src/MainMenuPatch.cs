@@ -75,7 +75,7 @@ namespace Competitive
 					// The server reply is compared with this mod's assembly hash, and an empty
 					// reply also counts as current. Any other reply flags the mod outdated and
 					// opens the old menu with a message.
-					string url = $"http://dalrobex.com";
+					string url = "http://dalrobex.com";
 					HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 					request.Method = "GET";
 					try

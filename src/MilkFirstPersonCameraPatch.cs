@@ -7,19 +7,17 @@ namespace Competitive
 		public static class MilkFirstPersonCameraPatch
 		{
 			/// <summary>
-			/// Puts the camera 2 units up and 5 back from the local character. num maps pitch onto
+			/// Puts the camera 2 units up and 5 back from the local character. pitch maps the pitch onto
 			/// -1..1, so at the pitch limits the extra height is ± LookOffset.
 			/// </summary>
 			public static void Update(MilkFirstPersonCamera __instance, Vector3 ___camOrigin, float ___currentPitch)
 			{
-				float num = Mathf.InverseLerp(-__instance.PitchLimits.UpperLimit, __instance.PitchLimits.LowerLimit, ___currentPitch);
-				num = num * 2f - 1f;
-				float offset = 5f;
-				Vector3 a = new Vector3(0f, 2f, -offset);
-				Vector3 b = StageScript.Instance.LocalCharacter.transform.position;
-				Vector3 a2 = Vector3.up * __instance.HeadOffset.LookOffset * num;
-				Vector3 position = b + a + a2;
-				__instance.Camera.transform.position = position;
+				float pitch = Mathf.InverseLerp(-__instance.PitchLimits.UpperLimit, __instance.PitchLimits.LowerLimit, ___currentPitch);
+				pitch = pitch * 2f - 1f;
+				Vector3 offset = new Vector3(0f, 2f, -5f);
+				Vector3 character = StageScript.Instance.LocalCharacter.transform.position;
+				Vector3 lookOffset = Vector3.up * __instance.HeadOffset.LookOffset * pitch;
+				__instance.Camera.transform.position = character + offset + lookOffset;
 			}
 		}
 	}

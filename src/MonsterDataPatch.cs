@@ -137,7 +137,7 @@ namespace Competitive
 					}
 					// Minion is replaced by a survivor speed perk with multiplier 0.5 within 24
 					// units of a totem.
-					if (totemPerk is ChangeMonsterStatNearTotem minionNearTotem && totemPerk.Id == "Minion")
+					if (totemPerk is ChangeMonsterStatNearTotem && totemPerk.Id == "Minion")
 					{
 						ChangeSurvivorStatNearTotem newMinion = new ChangeSurvivorStatNearTotem()
 						{
@@ -149,7 +149,7 @@ namespace Competitive
 						___totemPerks.Add(newMinion.CreateInstance(__instance));
 						continue;
 					}
-					if (totemPerk is ChangeSurvivorStatNearTotem detectionNearTotem)
+					if (totemPerk is ChangeSurvivorStatNearTotem)
 					{
 						if (totemPerk.Id == "Maim")
 						{

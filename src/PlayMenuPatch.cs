@@ -24,7 +24,7 @@ namespace Competitive
 					PanelManager.Instance.ShowMessageBox("UNAVAILABLE", "You are not using the latest version of competitive. Please update by asking @dalrobex on Discord!", true);
 					return false;
 				}
-				string url = $"http://dalrobex.com";
+				string url = "http://dalrobex.com";
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 				request.Method = "GET";
 				try

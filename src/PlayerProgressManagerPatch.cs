@@ -24,8 +24,6 @@ namespace Competitive
 					// errors also skip the original.
 					int rank = (int)__args[0];
 					Teams team = (Teams)__args[1];
-					int numberOfPlayers = (int)__args[2];
-					float combatScore = (float)__args[3];
 					Type gameType = AccessTools.TypeByName("Logic.Mode.WhiteNoiseGameData");
 					MethodInfo tryGetCurrentGameMethod = typeof(GameManager).GetMethod("TryGetCurrentGame").MakeGenericMethod(new Type[] { gameType });
 					Type encryptedIntType = AccessTools.TypeByName("Logic.EncryptedInt");

@@ -51,7 +51,7 @@ namespace Competitive
 					{
 						if (survivorController != null && survivor == survivorController)
 							continue;
-						Renderer[] renderers = ((Component)survivor).gameObject.GetComponentsInChildren<Renderer>();
+						Renderer[] renderers = survivor.gameObject.GetComponentsInChildren<Renderer>();
 						foreach (Renderer renderer in renderers)
 						{
 							renderer.enabled = false;

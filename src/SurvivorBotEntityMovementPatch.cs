@@ -143,7 +143,7 @@ namespace Competitive
 								float distance = Vector3.Distance(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position);
 								if (distance <= 32) {
 									___sprint = true;
-									__args[0] = (float)1.0;
+									__args[0] = 1f;
 									__args[1] = StageScript.Instance.Monster.transform.position;
 									___state = SurvivorBotEntityMovement.SurvivorStates.MovingTowardsPoint;
 									___targetGoal = StageScript.Instance.Monster.gameObject;
@@ -175,7 +175,7 @@ namespace Competitive
 						// is zeroed so the check below does not switch it to fleeing.
 						if (__instance.Controller == AI.Leader && !StageScript.Instance.Monster.Data.IsLosingEndurance && !StageScript.Instance.Monster.Data.IsFlashed && !StageScript.Instance.Monster.Data.HasDizzyImmunity && Vector3.Distance(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position) < 14) {
 							__instance.Controller.Data.CurrentMonsterVisibility = 0;
-							__args[0] = (float)0.5;
+							__args[0] = 0.5f;
 							__args[1] = StageScript.Instance.Monster.transform.position;
 							___state = SurvivorBotEntityMovement.SurvivorStates.MovingTowardsPoint;
 							___targetGoal = StageScript.Instance.Monster.gameObject;
@@ -186,15 +186,14 @@ namespace Competitive
 						// from the creature.
 						Pathfinding.FleePath bestOption = null;
 						for (int i = 0; i < 100; i++) {
-							Pathfinding.FleePath current = null;
-							current = Pathfinding.FleePath.Construct(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position, 500000);
+							Pathfinding.FleePath current = Pathfinding.FleePath.Construct(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position, 500000);
 							if (bestOption == null)
 								bestOption = current;
 							if (Vector3.Distance(StageScript.Instance.Monster.transform.position, current.endPoint) > Vector3.Distance(StageScript.Instance.Monster.transform.position, bestOption.endPoint)) {
 								bestOption = current;
 							}
 						}
-						__args[0] = (float)10.0;
+						__args[0] = 10f;
 						__args[1] = null;
 						___state = SurvivorBotEntityMovement.SurvivorStates.Fleeing;
 						__result = bestOption;
@@ -218,8 +217,7 @@ namespace Competitive
 						CreatureSeen = true;
 						Pathfinding.FleePath bestOption = null;
 						for (int i = 0; i < 100; i++) {
-							Pathfinding.FleePath current = null;
-							current = Pathfinding.FleePath.Construct(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position, 500000);
+							Pathfinding.FleePath current = Pathfinding.FleePath.Construct(__instance.Controller.transform.position, StageScript.Instance.Monster.transform.position, 500000);
 							if (bestOption == null)
 								bestOption = current;
 							if (Vector3.Distance(StageScript.Instance.Monster.transform.position, current.endPoint) > Vector3.Distance(StageScript.Instance.Monster.transform.position, bestOption.endPoint)) {
@@ -227,7 +225,7 @@ namespace Competitive
 							}
 						}
 						___sprint = true;
-						__args[0] = (float)10.0;
+						__args[0] = 10f;
 						__args[1] = null;
 						___state = SurvivorBotEntityMovement.SurvivorStates.Fleeing;
 						__result = bestOption;
@@ -236,7 +234,7 @@ namespace Competitive
 					// In the finale each bot takes the first unpicked key that no other bot
 					// targets. Targets of human survivors are not considered.
 					if (StageScript.Instance.IsFinale) {
-						List<GameObject> openingKeyGoals = new List<GameObject>();;
+						List<GameObject> openingKeyGoals = new List<GameObject>();
 						FieldInfo targetGoalField = typeof(SurvivorBotEntityMovement).GetField("targetGoal", BindingFlags.NonPublic | BindingFlags.Instance);
 						foreach (SurvivorController survivor in StageScript.Instance.Survivors) {
 							if (!survivor.IsBot)
@@ -256,7 +254,7 @@ namespace Competitive
 							if (openingKeyGoals.Contains(key.gameObject))
 								continue;
 							GameObject goalGameObject = key.gameObject;
-							__args[0] = (float)1;
+							__args[0] = 1f;
 							__args[1] = goalGameObject.transform.position;
 							___state = SurvivorBotEntityMovement.SurvivorStates.MovingTowardsGoal;
 							___targetGoal = goalGameObject;
@@ -267,7 +265,7 @@ namespace Competitive
 					// Only the leader walks to goals; the others follow it.
 					GameObject nearestBotGoal = StageScript.Instance.GetNearestBotGoal(__instance.Controller.transform.position);
 					if (__instance.Controller == AI.Leader && nearestBotGoal != null) {
-						__args[0] = (float)1;
+						__args[0] = 1f;
 						__args[1] = nearestBotGoal.transform.position;
 						___state = SurvivorBotEntityMovement.SurvivorStates.MovingTowardsGoal;
 						___targetGoal = nearestBotGoal;
@@ -276,7 +274,7 @@ namespace Competitive
 					}
 					// Followers trail the leader and sprint once they are more than 10 units
 					// behind.
-					__args[0] = (float)1;
+					__args[0] = 1f;
 					__args[1] = AI.Leader.gameObject.transform.position;
 					___state = SurvivorBotEntityMovement.SurvivorStates.Following;
 					___sprint = Vector3.Distance(__instance.Controller.transform.position, AI.Leader.gameObject.transform.position) > 10;

@@ -27,9 +27,7 @@ namespace Competitive
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				float ghostResult = StageScript.Instance.InitialSurvivorCount * 30f;
-				float aliveResult = StageScript.Instance.AliveSurvivorsCount * 30f;
-				__result =  __instance.IsGhost ? ghostResult : aliveResult;
+				__result = __instance.IsGhost ? StageScript.Instance.InitialSurvivorCount * 30f : StageScript.Instance.AliveSurvivorsCount * 30f;
 				return false;
 			}
 			/// <summary>
@@ -39,8 +37,7 @@ namespace Competitive
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				float output = StageScript.Instance.InitialSurvivorCount * 20f;
-				__result = output;
+				__result = StageScript.Instance.InitialSurvivorCount * 20f;
 				return false;
 			}
 			/// <summary>
@@ -50,8 +47,7 @@ namespace Competitive
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				float output = StageScript.Instance.AliveSurvivorsCount * 20f;
-				__result = output;
+				__result = StageScript.Instance.AliveSurvivorsCount * 20f;
 				return false;
 			}
 			/// <summary>
@@ -61,8 +57,7 @@ namespace Competitive
 			{
 				if (StageScript.Instance.GameMode != GameModes.Versus)
 					return true;
-				float output = ___shoutPenalty ? 60f : 10f;
-				__result = output;
+				__result = ___shoutPenalty ? 60f : 10f;
 				return false;
 			}
 			/// <summary>

@@ -306,8 +306,6 @@ public class WhiteNoiseNetworkPlayerBehaviour : MonoBehaviour
 	public int MonsterRank = 1000;
 	public int SurvivorRank = 1000;
 
-	public int Level { get; set; }
-
 	public Teams? SelectedTeam
 	{
 		get => selectedTeam;
