@@ -14,9 +14,9 @@ namespace Competitive
         internal static bool Ranked = false;
         #endregion
         #region Methods
-        public static void Initialize(int Language)
+        public static void Initialize(int language)
         {
-            Localizer.Language = Language;
+            Localizer.Language = language;
         }
 
         /// <summary>

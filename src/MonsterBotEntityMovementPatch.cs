@@ -55,14 +55,14 @@ namespace Competitive
 			public static bool StartFollowSurvivor(object[] __args, MonsterBotEntityMovement __instance, ref bool __result, ref Pathfinding.Path ___currentPath, ref MonsterBotEntityMovement.MonsterStates ___state, ref float ___stateStartTime, ref Vector3? ___targetPosition, ref SurvivorController ___targetSurvivor)
 			{
 				SurvivorController survivor = (SurvivorController)__args[0];
-				bool isClosest = false;
+				bool startChase = false;
 				switch (___state)
 				{
 					case MonsterBotEntityMovement.MonsterStates.Calling:
 					case MonsterBotEntityMovement.MonsterStates.Sprinting:
 					case MonsterBotEntityMovement.MonsterStates.Stalking:
 					case MonsterBotEntityMovement.MonsterStates.Waiting:
-						isClosest = true;
+						startChase = true;
 						break;
 
 					case MonsterBotEntityMovement.MonsterStates.ChasingSurvivor:
@@ -72,13 +72,13 @@ namespace Competitive
 							return false;
 						}
 						if (survivor.Data.LivesLeft == ___targetSurvivor.Data.LivesLeft && Vector3.Distance(__instance.Controller.transform.position, survivor.transform.position) < Vector3.Distance(__instance.Controller.transform.position, ___targetSurvivor.transform.position))
-							isClosest = true;
+							startChase = true;
 						if (survivor.Data.LivesLeft < ___targetSurvivor.Data.LivesLeft && Vector3.Distance(survivor.transform.position, ___targetSurvivor.transform.position) < 32f)
-							isClosest = true;
+							startChase = true;
 						break;
 				}
 
-				if (isClosest)
+				if (startChase)
 				{
 					___currentPath = null;
 					___state = MonsterBotEntityMovement.MonsterStates.ChasingSurvivor;
@@ -97,7 +97,7 @@ namespace Competitive
 				// The target position follows this survivor even when the chase does not switch.
 				// The only exception is the early return for the survivor already chased.
 				___targetPosition = survivor.transform.position;
-				__result = isClosest;
+				__result = startChase;
 				return false;
 			}
 		}

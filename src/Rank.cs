@@ -12,9 +12,9 @@ namespace Competitive
         public static int[] Thresholds = new int[] { 0, 0, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 4, 4, 4, 4, 4, 4, 3, 3 };
         #endregion
         #region Methods
-        public static string Display(int pips)
+        public static string Display(int storedRank)
         {
-            int rank = Rank.Calculate(pips - 1000)[0];
+            int rank = Rank.Calculate(storedRank - 1000)[0];
             if (rank >= 17 && rank <= 20) return $"[ab713c]Rank {rank}[-]";
             if (rank >= 13 && rank <= 16) return $"[ffd65a]Rank {rank}[-]";
             if (rank >= 9 && rank <= 12) return $"[199b1e]Rank {rank}[-]";
@@ -27,18 +27,18 @@ namespace Competitive
         /// Rank 20 is the lowest; each full rank's worth of points (pips times 25) lifts one rank.
         /// 250 points clears ranks 20 and 19 (75 each) and rank 18 (100), giving rank 17 with 0 pips.
         /// </summary>
-        public static int[] Calculate(int currentPips)
+        public static int[] Calculate(int points)
         {
             int rank = 20;
-            while (currentPips > 0)
+            while (points > 0)
             {
                 if (rank == 1)
                 {
                     break;
                 }
-                if (currentPips >= (Thresholds[rank] * 25))
+                if (points >= (Thresholds[rank] * 25))
                 {
-                    currentPips -= (Thresholds[rank] * 25);
+                    points -= (Thresholds[rank] * 25);
                     rank--;
                 }
                 else
@@ -48,7 +48,7 @@ namespace Competitive
                     break;
                 }
             }
-            return new int[] { rank, currentPips / 25 };
+            return new int[] { rank, points / 25 };
         }
         #endregion
     }
