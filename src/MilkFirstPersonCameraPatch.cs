@@ -7,8 +7,8 @@ namespace Competitive
 		public static class MilkFirstPersonCameraPatch
 		{
 			/// <summary>
-			/// Puts the camera 2 units up and 5 back from the local character. pitch maps the pitch onto
-			/// -1..1, so at the pitch limits the extra height is ± LookOffset.
+			/// Puts the camera 2 units up and 5 back from the local character. pitch is the current
+			/// pitch mapped onto -1..1, so at the pitch limits the extra height is ± LookOffset.
 			/// </summary>
 			public static void Update(MilkFirstPersonCamera __instance, Vector3 ___camOrigin, float ___currentPitch)
 			{
